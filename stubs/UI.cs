@@ -1,0 +1,72 @@
+// Stand-in for UnityEngine.UI and UnityEngine.EventSystems (Unity is not available here): the UI
+// components the game reads and writes, and the pointer/drag handler interfaces the host calls.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.EventSystems {
+    public class UIBehaviour : MonoBehaviour {
+        protected virtual void OnRectTransformDimensionsChange() {}
+    }
+
+    public class EventSystem : UIBehaviour {
+        public static EventSystem current { get; set; }
+    }
+
+    public class BaseEventData {
+        public BaseEventData(EventSystem eventSystem) {}
+    }
+
+    public class PointerEventData : BaseEventData {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) {}
+
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+    }
+
+    public interface IEventSystemHandler {}
+
+    public interface IPointerClickHandler : IEventSystemHandler {
+        void OnPointerClick(PointerEventData eventData);
+    }
+
+    public interface IBeginDragHandler : IEventSystemHandler {
+        void OnBeginDrag(PointerEventData eventData);
+    }
+
+    public interface IDragHandler : IEventSystemHandler {
+        void OnDrag(PointerEventData eventData);
+    }
+
+    public interface IEndDragHandler : IEventSystemHandler {
+        void OnEndDrag(PointerEventData eventData);
+    }
+}
+
+namespace UnityEngine.UI {
+    [RequireComponent(typeof(RectTransform))]
+    public class Graphic : UIBehaviour {
+        [field: SerializeField] public Color color { get; set; } = Color.white;
+        public RectTransform rectTransform => (RectTransform) transform;
+    }
+
+    public class Image : Graphic {
+        [field: SerializeField] public Sprite sprite { get; set; }
+    }
+
+    public class RawImage : Graphic {
+        [field: SerializeField] public Texture texture { get; set; }
+    }
+
+    public class Text : Graphic {
+        [field: SerializeField] public string text { get; set; } = "";
+    }
+
+    public class Selectable : UIBehaviour {}
+    public class Button : Selectable {}
+
+    // The default range, 0 to 1.
+    public class Slider : Selectable {
+        [SerializeField] float _value;
+
+        public float value { get => _value; set => _value = Mathf.Clamp01(value); }
+    }
+}
