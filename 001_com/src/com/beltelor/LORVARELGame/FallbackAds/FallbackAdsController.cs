@@ -5,6 +5,7 @@ using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Components.DebugConsole;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Data;
+using com.beltelor.LORVARELLib.Data.typeclasses;
 using com.beltelor.LORVARELLib.dispose;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;

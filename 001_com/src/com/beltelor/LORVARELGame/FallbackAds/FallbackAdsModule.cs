@@ -6,7 +6,6 @@ using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Platform;
 using com.beltelor.LORVARELLib.Utilities;
 using JetBrains.Annotations;
-using LORVARELGameCommon;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -1,0 +1,23 @@
+using com.beltelor.LORVARELGame.Analytics;
+using com.beltelor.LORVARELGame.FallbackAds;
+using com.beltelor.LORVARELLib.Components.Interfaces;
+using com.beltelor.LORVARELLib.dispose;
+using com.beltelor.LORVARELLib.Utilities;
+using UnityEngine;
+
+namespace Assets.Code.Init {
+  /// <summary>
+  /// The game's start: the engine starts it with the main scene's references, and it creates the
+  /// game's parts and wires them together. What it creates lives as long as it does.
+  /// </summary>
+  public class MainController : MonoBehaviour, IMB_Start, IMB_OnDestroy {
+    readonly DisposableTracker tracker = new DisposableTracker();
+
+    public void Start() {
+      var analytics = new LORVARELAnalytics();
+      foreach (var fallbackAds in FallbackAdsModule.tryLoadController(analytics, new Timing())) tracker.track(fallbackAds);
+    }
+
+    public void OnDestroy() => tracker.Dispose();
+  }
+}
