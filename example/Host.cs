@@ -1,0 +1,73 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using Assets.Code.Init;
+using com.beltelor.LORVARELLib.Components.DebugConsole;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Example {
+  /// <summary>
+  /// The engine's input and output: each typed line becomes a click, a wait or a look at the screen,
+  /// and a frame runs after it.
+  /// </summary>
+  public class Host {
+    public const float FRAME = 1 / 30f;
+    public readonly MainController main;
+
+    public Host(MainController main) {
+      this.main = main;
+      EngineLoop.step(FRAME);
+    }
+
+    /// <summary>False once the line asks to quit.</summary>
+    public bool execute(string line) {
+      var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+      var rest = string.Join(" ", words.Skip(1));
+      switch (words.FirstOrDefault()) {
+        case null: break;
+        case "quit": return false;
+        case "show": show(); break;
+        case "click": click(rest); break;
+        case "wait": EngineLoop.run(float.Parse(rest, CultureInfo.InvariantCulture)); break;
+        case "console" when rest == "": Console.Write(DConsole.instance.show()); break;
+        case "console": Console.WriteLine(DConsole.instance.run(int.Parse(rest))); break;
+        default: Console.WriteLine($"unknown line: {line}"); break;
+      }
+      EngineLoop.step(FRAME);
+      return true;
+    }
+
+    void show() {
+      foreach (var root in EngineLoop.roots) show(root.transform, 0);
+    }
+
+    static void show(Transform t, int depth) {
+      if (!t.gameObject.activeSelf) return;
+      var go = t.gameObject;
+      var text = go.GetComponent<Text>();
+      var raw = go.GetComponent<RawImage>();
+      Console.WriteLine(
+        new string(' ', depth * 2) + go.name
+        + (go.GetComponent<IPointerClickHandler>() != null ? " [click]" : "")
+        + (text ? $" \"{text.text}\"" : "")
+        + (raw && raw.texture ? $" image={raw.texture.name}" : "")
+      );
+      for (var i = 0; i < t.childCount; i++) show(t.GetChild(i), depth + 1);
+    }
+
+    static void click(string name) {
+      var target = EngineLoop.roots
+        .SelectMany(r => r.GetComponentsInChildren<IPointerClickHandler>())
+        .Select(h => ((Component) h).gameObject)
+        .FirstOrDefault(go => go.name == name);
+      if (target == null) {
+        Console.WriteLine($"nothing to click named {name}");
+        return;
+      }
+      foreach (var handler in target.GetComponents<IPointerClickHandler>())
+        handler.OnPointerClick(new PointerEventData(EventSystem.current));
+    }
+  }
+}

@@ -1,0 +1,57 @@
+using System.Linq;
+using Assets.Code.Init;
+using com.beltelor.LORVARELGame.FallbackAds;
+using com.beltelor.LORVARELLib.Components;
+using UnityEngine;
+using UnityEngine.UI;
+using static Example.Editor;
+
+namespace Example {
+  /// <summary>
+  /// The main scene and the assets it reaches, as the editor's files would hold them.
+  /// </summary>
+  public static class MainScene {
+    /// <summary>
+    /// The house ads listed for the Amazon store. The third one's image is not among the
+    /// Resources, so its turn shows what a missing image does.
+    /// </summary>
+    public static readonly string[] houseAdSkus = { "com.lorvarel.trains", "com.lorvarel.planes", "com.lorvarel.boats" };
+
+    public static MainController build() {
+      registerFallbackAds();
+      var root = new GameObject("Main");
+      root.SetActive(false);
+      var main = root.AddComponent<MainController>();
+      root.SetActive(true);
+      return main;
+    }
+
+    static void registerFallbackAds() {
+      var list = ScriptableObject.CreateInstance<AmazonFallbackInterstitialList>().set(
+        "interstitialEditorList",
+        houseAdSkus.Select(sku => new AmazonFallbackInterstitialEditor().set("_androidSku", sku)).ToArray()
+      );
+      var module = ScriptableObject.CreateInstance<FallbackAdsModule>();
+      module.interstitials = list.interstitialsEditor.Select(e => e.toRuntime()).ToArray();
+      module.fallbackControllerPrefab = fallbackControllerPrefab();
+      Resources.register(FallbackAdsModule.resourcesRuntimeSubDir.unityPath, module);
+      foreach (var sku in houseAdSkus.Take(2))
+        Resources.register(FallbackAdsModule.interstitialRuntimePath(sku).unityPath, new Texture2D { name = sku });
+    }
+
+    static FallbackAdsController fallbackControllerPrefab() {
+      var canvas = ui("FallbackInterstitial", null, typeof(Canvas));
+      EngineLoop.markAsset(canvas);
+      var background = ui("Background", canvas.transform, typeof(Image));
+      ((RectTransform) background.transform).sizeDelta = new Vector2(1920, 1080);
+      var image = ui("Download", background.transform, typeof(RawImage), typeof(UIClickForwarder));
+      var exit = ui("Exit", background.transform, typeof(Image), typeof(UIClickForwarder));
+      return canvas.AddComponent<FallbackAdsController>()
+        .set("interstitialCanvas", canvas.GetComponent<Canvas>())
+        .set("downloadGameButton", image.GetComponent<UIClickForwarder>())
+        .set("exitButton", exit.GetComponent<UIClickForwarder>())
+        .set("imageToDisplay", image.GetComponent<RawImage>())
+        .set("interstitialBackground", background.GetComponent<Image>());
+    }
+  }
+}

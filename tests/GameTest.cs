@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using Example;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests {
+  /// <summary>
+  /// Starts the game as the example does, with its own prefs file, and reads what it prints.
+  /// </summary>
+  public abstract class GameTest : IDisposable {
+    readonly TextWriter previousOut = Console.Out;
+    readonly StringWriter output = new StringWriter();
+    readonly string prefsFile = Path.GetTempFileName();
+    protected Host host;
+
+    protected GameTest() {
+      Console.SetOut(output);
+      start();
+    }
+
+    /// <summary>Starts the game again; what it stored in its prefs is kept.</summary>
+    protected void start() {
+      EngineLoop.reset();
+      PlayerPrefs.filePath = prefsFile;
+      host = new Host(MainScene.build());
+    }
+
+    /// <summary>Types the lines and returns what the game printed meanwhile.</summary>
+    protected string run(params string[] lines) {
+      output.GetStringBuilder().Clear();
+      foreach (var line in lines) host.execute(line);
+      return output.ToString();
+    }
+
+    public void Dispose() {
+      EngineLoop.reset();
+      Console.SetOut(previousOut);
+      File.Delete(prefsFile);
+    }
+  }
+}
