@@ -40,11 +40,12 @@ namespace Example {
     }
 
     void show() {
+      foreach (var screen in main.screens.sc.active.value) Console.WriteLine($"screen: {screen.screenType}");
       foreach (var root in EngineLoop.roots) show(root.transform, 0);
     }
 
     static void show(Transform t, int depth) {
-      if (!t.gameObject.activeSelf) return;
+      if (!t.gameObject.activeSelf || t.localScale == Vector3.zero) return;
       var go = t.gameObject;
       var text = go.GetComponent<Text>();
       var raw = go.GetComponent<RawImage>();

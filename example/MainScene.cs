@@ -1,5 +1,6 @@
 using System.Linq;
 using Assets.Code.Init;
+using Assets.Code.Screens;
 using com.beltelor.LORVARELGame.FallbackAds;
 using com.beltelor.LORVARELLib.Components;
 using UnityEngine;
@@ -21,7 +22,10 @@ namespace Example {
       registerFallbackAds();
       var root = new GameObject("Main");
       root.SetActive(false);
-      var main = root.AddComponent<MainController>();
+      var ui = Editor.ui("UI", root.transform, typeof(Canvas));
+      var screens = ui.AddComponent<ScreensBinding>();
+      screens.background = Editor.ui("Background", ui.transform, typeof(Image));
+      var main = root.AddComponent<MainController>().set("screensBinding", screens);
       root.SetActive(true);
       return main;
     }

@@ -1,8 +1,10 @@
+using Assets.Code.Screens;
 using com.beltelor.LORVARELGame.Analytics;
 using com.beltelor.LORVARELGame.FallbackAds;
 using com.beltelor.LORVARELLib.Components.Interfaces;
 using com.beltelor.LORVARELLib.dispose;
 using com.beltelor.LORVARELLib.Utilities;
+using JetBrains.Annotations;
 using UnityEngine;
 
 namespace Assets.Code.Init {
@@ -11,11 +13,16 @@ namespace Assets.Code.Init {
   /// game's parts and wires them together. What it creates lives as long as it does.
   /// </summary>
   public class MainController : MonoBehaviour, IMB_Start, IMB_OnDestroy {
+    [SerializeField, NotNull] ScreensBinding screensBinding;
     readonly DisposableTracker tracker = new DisposableTracker();
+
+    public ScreensInitPart screens { get; private set; }
 
     public void Start() {
       var analytics = new LORVARELAnalytics();
       foreach (var fallbackAds in FallbackAdsModule.tryLoadController(analytics, new Timing())) tracker.track(fallbackAds);
+      screens = new ScreensInitPart(screensBinding);
+      tracker.track(screens);
     }
 
     public void OnDestroy() => tracker.Dispose();
