@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using AdvancedInspector;
 using Assets.Code.Cars;
-using com.beltelor.LORVARELLib.components;
 using com.beltelor.LORVARELLib.Components.Interfaces;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.dispose;

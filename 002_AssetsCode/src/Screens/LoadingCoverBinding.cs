@@ -34,7 +34,7 @@ namespace Assets.Code.Screens {
         isActive.subscribe(backing.gameObject, b => backing.gameObject.SetActive(b));
       }
 
-      public void startedLoading(bool showLoadingBar) {
+      public void startedLoading(bool showLoadingBar = false) {
         // A second progress load while one is active is logged and leaves the current bar state
         // unchanged, but it still counts toward the cover staying visible.
         if (this.showLoadingBar && isActive.value) log.error(new LogEntry(
