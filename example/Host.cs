@@ -31,6 +31,7 @@ namespace Example {
         case "show": show(); break;
         case "click": click(rest); break;
         case "wait": EngineLoop.run(float.Parse(rest, CultureInfo.InvariantCulture)); break;
+        case "resize": resize(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)); break;
         case "console" when rest == "": Console.Write(DConsole.instance.show()); break;
         case "console": Console.WriteLine(DConsole.instance.run(int.Parse(rest))); break;
         default: Console.WriteLine($"unknown line: {line}"); break;
@@ -44,6 +45,10 @@ namespace Example {
       foreach (var root in EngineLoop.roots) show(root.transform, 0);
     }
 
+    /// <summary>The window's new size: the main canvas takes it.</summary>
+    void resize(float width, float height) =>
+      ((RectTransform) main.GetComponentInChildren<Canvas>().transform).sizeDelta = new Vector2(width, height);
+
     static void show(Transform t, int depth) {
       if (!t.gameObject.activeSelf || t.localScale == Vector3.zero) return;
       var go = t.gameObject;
@@ -53,6 +58,7 @@ namespace Example {
         new string(' ', depth * 2) + go.name
         + (go.GetComponent<IPointerClickHandler>() != null ? " [click]" : "")
         + (text ? $" \"{text.text}\"" : "")
+        + (t.localScale != Vector3.one ? $" scale={t.localScale.x.ToString("0.##", CultureInfo.InvariantCulture)}" : "")
         + (raw && raw.texture ? $" image={raw.texture.name}" : "")
       );
       for (var i = 0; i < t.childCount; i++) show(t.GetChild(i), depth + 1);
