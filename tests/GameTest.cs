@@ -29,9 +29,12 @@ namespace Game.Tests {
     }
 
     /// <summary>Types the lines and returns what the game printed meanwhile.</summary>
-    protected string run(params string[] lines) {
+    protected string run(params string[] lines) => printedBy(() => { foreach (var line in lines) host.execute(line); });
+
+    /// <summary>Runs the game's code directly and returns what it printed meanwhile.</summary>
+    protected string printedBy(Action act) {
       output.GetStringBuilder().Clear();
-      foreach (var line in lines) host.execute(line);
+      act();
       return output.ToString();
     }
 
