@@ -26,6 +26,7 @@ namespace Example {
       var screens = ui.AddComponent<ScreensBinding>();
       screens.background = Editor.ui("Background", ui.transform, typeof(Image));
       ui.AddComponent<AspectRatioScalerNew>().set("target", Editor.ui("Content", ui.transform).transform).set("originalWidth", 1920f).set("originalHeight", 1080f);
+      SettingsUI.build(ui.transform, screens);
       var main = root.AddComponent<MainController>().set("screensBinding", screens);
       root.SetActive(true);
       return main;

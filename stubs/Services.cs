@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine services and built-in components (Unity is not available here): Time, Debug,
-// Application, PlayerPrefs, Resources, AsyncOperation, scenes, assets, renderers, physics, attributes.
+// Application, PlayerPrefs, Resources, AsyncOperation, scenes, assets, audio, renderers, physics, attributes.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -164,6 +164,12 @@ namespace UnityEngine {
     public class Texture : Object {}
     public class Texture2D : Texture {}
     public class Camera : Behaviour {}
+    public class AudioClip : Object {}
+
+    public class AudioSource : Behaviour {
+        // There is no audio device here: a played clip prints its name.
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) => Console.WriteLine("sound: " + clip.name);
+    }
 
     [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour {}

@@ -21,7 +21,7 @@ namespace Assets.Code.Init {
     public void Start() {
       var analytics = new LORVARELAnalytics();
       foreach (var fallbackAds in FallbackAdsModule.tryLoadController(analytics, new Timing())) tracker.track(fallbackAds);
-      screens = new ScreensInitPart(screensBinding);
+      screens = new ScreensInitPart(screensBinding, new DataCollectionAllowed(true));
       tracker.track(screens);
     }
 

@@ -1,7 +1,9 @@
 using System;
 using Assets.Code.Screens;
 using Assets.Code.Screens.Events;
+using Assets.Code.Screens.Factories;
 using com.beltelor.LORVARELLib.dispose;
+using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
 
 namespace Assets.Code.Init {
@@ -13,9 +15,13 @@ namespace Assets.Code.Init {
     public readonly ScreenController sc;
     readonly DisposableTracker tracker = new DisposableTracker();
 
-    public ScreensInitPart(ScreensBinding screens) {
+    public ScreensInitPart(ScreensBinding screens, DataCollectionAllowed dataCollectionAllowed) {
       sc = new ScreenController(screens.background);
       eventStream.subscribe(tracker, sc.handle);
+      var dialogFactory = F.lazy(() => new DialogFactory(screens.dialog, screens.transform));
+      var about = new AboutScreen.Init(screens.about, eventStream, dataCollectionAllowed, dialogFactory);
+      about.disable();
+      screens.aboutButton.onClick.subscribe(tracker, _ => sc.goToNextScreen(about));
     }
 
     public void Dispose() => tracker.Dispose();

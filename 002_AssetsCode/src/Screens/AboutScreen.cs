@@ -1,5 +1,4 @@
 using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.ts;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;

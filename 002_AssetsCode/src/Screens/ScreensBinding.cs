@@ -1,3 +1,5 @@
+using Assets.Code.Screens.Dialog;
+using com.beltelor.LORVARELLib.Components;
 using JetBrains.Annotations;
 using UnityEngine;
 
@@ -5,5 +7,9 @@ namespace Assets.Code.Screens {
   /// <summary>The main scene's screens and what shows around them.</summary>
   public class ScreensBinding : MonoBehaviour {
     [SerializeField, NotNull] public GameObject background;
+    [SerializeField, NotNull] public AboutScreen about;
+    [SerializeField, NotNull] public UIClickForwarder aboutButton;
+    /// <summary>The prefab that dialogs are cloned from, above the screens.</summary>
+    [SerializeField, NotNull] public ModalDialog dialog;
   }
 }
