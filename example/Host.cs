@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using Assets.Code.Init;
 using com.beltelor.LORVARELLib.Components.DebugConsole;
+using com.beltelor.LORVARELLib.Components.Swiping;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -32,6 +33,7 @@ namespace Example {
         case "click": click(rest); break;
         case "wait": EngineLoop.run(float.Parse(rest, CultureInfo.InvariantCulture)); break;
         case "resize": resize(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)); break;
+        case "swipe" when rest == "left" || rest == "right": swipe(rest == "left" ? -200 : 200); break;
         case "console" when rest == "": Console.Write(DConsole.instance.show()); break;
         case "console": Console.WriteLine(DConsole.instance.run(int.Parse(rest))); break;
         default: Console.WriteLine($"unknown line: {line}"); break;
@@ -54,14 +56,32 @@ namespace Example {
       var go = t.gameObject;
       var text = go.GetComponent<Text>();
       var raw = go.GetComponent<RawImage>();
+      var image = go.GetComponent<Image>();
+      var slider = go.GetComponent<Slider>();
       Console.WriteLine(
         new string(' ', depth * 2) + go.name
         + (go.GetComponent<IPointerClickHandler>() != null ? " [click]" : "")
         + (text ? $" \"{text.text}\"" : "")
         + (t.localScale != Vector3.one ? $" scale={t.localScale.x.ToString("0.##", CultureInfo.InvariantCulture)}" : "")
         + (raw && raw.texture ? $" image={raw.texture.name}" : "")
+        + (image && image.sprite ? $" image={image.sprite.name}" : "")
+        + (slider ? $" value={slider.value.ToString("0.##", CultureInfo.InvariantCulture)}" : "")
       );
       for (var i = 0; i < t.childCount; i++) show(t.GetChild(i), depth + 1);
+    }
+
+    /// <summary>A finger dragged sideways by dx pixels over the first visible swipe area.</summary>
+    static void swipe(float dx) {
+      var target = EngineLoop.roots.SelectMany(r => r.GetComponentsInChildren<SwipeMonoBehaviour>()).FirstOrDefault();
+      if (target == null) {
+        Console.WriteLine("nothing to swipe");
+        return;
+      }
+      var drag = new PointerEventData(EventSystem.current);
+      target.OnBeginDrag(drag);
+      drag.position = new Vector2(dx, 0);
+      target.OnDrag(drag);
+      target.OnEndDrag(drag);
     }
 
     static void click(string name) {

@@ -28,6 +28,7 @@ namespace Example {
       ui.AddComponent<AspectRatioScalerNew>().set("target", Editor.ui("Content", ui.transform).transform).set("originalWidth", 1920f).set("originalHeight", 1080f);
       SettingsUI.build(ui.transform, screens);
       var main = root.AddComponent<MainController>().set("screensBinding", screens);
+      WorldsUI.build(ui.transform, screens, main);
       root.SetActive(true);
       return main;
     }

@@ -10,7 +10,7 @@ namespace Example {
     static void Main() {
       PlayerPrefs.filePath = "player.prefs";
       var host = new Host(MainScene.build());
-      Console.WriteLine("Lines: show, click NAME, wait SECONDS, resize W H, console, console N, quit");
+      Console.WriteLine("Lines: show, click NAME, swipe left|right, wait SECONDS, resize W H, console, console N, quit");
       string line;
       while ((line = Console.ReadLine()) != null && host.execute(line)) {}
     }

@@ -39,13 +39,13 @@ namespace Example {
         .set("offView", ui("Off", go.transform, typeof(Image)));
     }
 
-    static UIClickForwarder button(string name, string label, Transform parent) {
+    internal static UIClickForwarder button(string name, string label, Transform parent) {
       var go = ui(name, parent, typeof(Image), typeof(UIClickForwarder));
       text("Label", label, go.transform);
       return go.GetComponent<UIClickForwarder>();
     }
 
-    static Text text(string name, string value, Transform parent) {
+    internal static Text text(string name, string value, Transform parent) {
       var text = ui(name, parent, typeof(Text)).GetComponent<Text>();
       text.text = value;
       return text;

@@ -241,6 +241,16 @@ namespace UnityEngine {
         }
     }
 
+    // Screen space overlay canvases only: there world units are screen pixels and no camera is needed.
+    public static class RectTransformUtility {
+        public static bool ScreenPointToLocalPointInRectangle(
+            RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint
+        ) {
+            localPoint = rect.InverseTransformPoint(screenPoint);
+            return true;
+        }
+    }
+
     public class Behaviour : Component {
         [SerializeField] bool _enabled = true;
 

@@ -69,4 +69,23 @@ namespace UnityEngine.UI {
 
         public float value { get => _value; set => _value = Mathf.Clamp01(value); }
     }
+
+    // Horizontal scrolling only; the content is a child of the viewport.
+    public class ScrollRect : UIBehaviour {
+        [field: SerializeField] public RectTransform content { get; set; }
+        [field: SerializeField] public RectTransform viewport { get; set; }
+
+        // 0: the content's left edge on the viewport's left edge; 1: their right edges together.
+        public float horizontalNormalizedPosition {
+            get {
+                var hidden = content.rect.width - viewport.rect.width;
+                return hidden <= 0 ? 0 : (viewport.rect.x - content.rect.x - content.localPosition.x) / hidden;
+            }
+            set {
+                var hidden = Mathf.Max(0, content.rect.width - viewport.rect.width);
+                var p = content.localPosition;
+                content.localPosition = new Vector3(viewport.rect.x - content.rect.x - Mathf.Clamp01(value) * hidden, p.y, p.z);
+            }
+        }
+    }
 }

@@ -44,7 +44,7 @@ namespace Game.Tests {
       Assert.Contains("open url: https://example.com/terms-of-use", run("click Terms"));
       var output = run("click AboutClose", "show");
       Assert.DoesNotContain("AboutScreen", output);
-      Assert.DoesNotContain("screen:", output);
+      Assert.Contains("screen: WorldSelect", output);
     }
 
     [Fact]

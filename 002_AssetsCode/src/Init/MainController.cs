@@ -1,3 +1,7 @@
+using System.Collections.Immutable;
+using System.Linq;
+using Assets.Code.Cars;
+using Assets.Code.Models;
 using Assets.Code.Screens;
 using com.beltelor.LORVARELGame.Analytics;
 using com.beltelor.LORVARELGame.FallbackAds;
@@ -14,6 +18,8 @@ namespace Assets.Code.Init {
   /// </summary>
   public class MainController : MonoBehaviour, IMB_Start, IMB_OnDestroy {
     [SerializeField, NotNull] ScreensBinding screensBinding;
+    /// <summary>The worlds: each one's cars are a group.</summary>
+    [SerializeField, NotNull] CarsGroup[] worlds;
     readonly DisposableTracker tracker = new DisposableTracker();
 
     public ScreensInitPart screens { get; private set; }
@@ -21,7 +27,7 @@ namespace Assets.Code.Init {
     public void Start() {
       var analytics = new LORVARELAnalytics();
       foreach (var fallbackAds in FallbackAdsModule.tryLoadController(analytics, new Timing())) tracker.track(fallbackAds);
-      screens = new ScreensInitPart(screensBinding, new DataCollectionAllowed(true));
+      screens = new ScreensInitPart(screensBinding, new DataCollectionAllowed(true), worlds.Select(w => new WorldModel(w)).ToImmutableArray(), analytics);
       tracker.track(screens);
     }
 

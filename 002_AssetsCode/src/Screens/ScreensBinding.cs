@@ -11,5 +11,8 @@ namespace Assets.Code.Screens {
     [SerializeField, NotNull] public UIClickForwarder aboutButton;
     /// <summary>The prefab that dialogs are cloned from, above the screens.</summary>
     [SerializeField, NotNull] public ModalDialog dialog;
+    [SerializeField, NotNull] public WorldSelectScreen worldSelect;
+    /// <summary>The prefab that each world's car select screen is cloned from.</summary>
+    [SerializeField, NotNull] public Forwarded.CarSelectScreenBase carSelect;
   }
 }

@@ -1,15 +1,8 @@
 using System;
 using System.Collections.Immutable;
-using Assets.Code.Audio;
 using Assets.Code.Init;
 using Assets.Code.Models;
-using Assets.Code.Models.player;
-using Assets.Code.Models.player.factories;
 using Assets.Code.Screens.enums;
-using Assets.Code.Sound;
-using Assets.Code.Sound.enums;
-using Assets.Code.Sound.Music.Song.Loader;
-using Assets.Code.Sound.Music.Themes;
 using Assets.Code.UI;
 using DG.Tweening;
 using JetBrains.Annotations;
@@ -66,7 +59,7 @@ namespace Assets.Code.Screens
         // Controller scrolling is on only while the screen is shown and the content does not fit
         // horizontally, so a list that fits never scrolls.
         RxValOps.zip(
-          controllerScrollingEnabled, backing.customScrollRect.contentFitsHorizontal, F.and2
+          controllerScrollingEnabled, backing.customScrollRect.contentFitsHorizontal, (shown, fits) => shown && !fits
         ).subscribe(tracker, controllerScrollingInit.setEnabled);
         tracker.track(controllerScrollingInit);
         // The extra-games tile's bounce is created paused; it plays only between onEnter and

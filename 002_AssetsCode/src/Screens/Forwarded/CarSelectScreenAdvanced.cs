@@ -9,7 +9,6 @@ using com.beltelor.LORVARELGame.AdNetworks;
 using com.beltelor.LORVARELGame.Analytics;
 using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Components.Swiping;
-using com.beltelor.LORVARELLib.Components.ts;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Data.typeclasses;

@@ -1,0 +1,4 @@
+namespace Assets.Code.Configuration {
+  /// <summary>Only named in signatures: the game versions' configuration is not in the files.</summary>
+  public interface IGameSpecificConfig {}
+}
