@@ -67,7 +67,8 @@ namespace Example {
         + (image && image.sprite ? $" image={image.sprite.name}" : "")
         + (slider ? $" value={slider.value.ToString("0.##", CultureInfo.InvariantCulture)}" : "")
       );
-      for (var i = 0; i < t.childCount; i++) show(t.GetChild(i), depth + 1);
+      // Left to right, as they are seen.
+      foreach (var child in Enumerable.Range(0, t.childCount).Select(t.GetChild).OrderBy(c => c.localPosition.x)) show(child, depth + 1);
     }
 
     /// <summary>A finger dragged sideways by dx pixels over the first visible swipe area.</summary>
@@ -84,11 +85,11 @@ namespace Example {
       target.OnEndDrag(drag);
     }
 
-    static void click(string name) {
+    public static void click(string name) {
       var target = EngineLoop.roots
         .SelectMany(r => r.GetComponentsInChildren<IPointerClickHandler>())
         .Select(h => ((Component) h).gameObject)
-        .FirstOrDefault(go => go.name == name);
+        .FirstOrDefault(go => go.name == name || go.name == name + "(Clone)");
       if (target == null) {
         Console.WriteLine($"nothing to click named {name}");
         return;

@@ -1,5 +1,6 @@
 using System.Linq;
 using Assets.Code.Init;
+using Assets.Code.MiniGames;
 using Assets.Code.Screens;
 using com.beltelor.LORVARELGame.FallbackAds;
 using com.beltelor.LORVARELLib.Components;
@@ -20,6 +21,7 @@ namespace Example {
 
     public static MainController build() {
       registerFallbackAds();
+      MemoryScene.register();
       var root = new GameObject("Main");
       root.SetActive(false);
       var ui = Editor.ui("UI", root.transform, typeof(Canvas));
@@ -27,6 +29,11 @@ namespace Example {
       screens.background = Editor.ui("Background", ui.transform, typeof(Image));
       ui.AddComponent<AspectRatioScalerNew>().set("target", Editor.ui("Content", ui.transform).transform).set("originalWidth", 1920f).set("originalHeight", 1080f);
       SettingsUI.build(ui.transform, screens);
+      screens.memoryScene = new MemoryGameSceneRef { sceneName = MemoryScene.NAME };
+      var cover = Editor.ui("LoadingCover", ui.transform, typeof(Image));
+      screens.loadingCover = cover.AddComponent<LoadingCoverBinding>()
+        .set("loadingText", Editor.ui("LoadingText", cover.transform, typeof(Image)).GetComponent<Image>())
+        .set("progressBar", Editor.ui("ProgressBar", cover.transform, typeof(Slider)).GetComponent<Slider>());
       var main = root.AddComponent<MainController>().set("screensBinding", screens);
       WorldsUI.build(ui.transform, screens, main);
       root.SetActive(true);

@@ -21,10 +21,12 @@ namespace Example {
       main.set("worlds", new[] {
         world("Meadow", car("Jeep", "jeep", 3, 8, 2, 0.6f), car("Tractor", "tractor", 2, 5, 1, 0.9f),
           car("Racer", "racer", 6, 12, 3, 0.4f, unlockStars: 10)),
-        world("Desert", car("Buggy", "buggy", 4, 9, 3, 0.5f), car("Monster truck", "monster", 3, 7, 2, 0.8f, unlockStars: 6))
+        world("Desert", car("Buggy", "buggy", 4, 9, 3, 0.5f), car("Monster truck", "monster", 3, 7, 2, 0.8f, unlockStars: 6).set("_supportsMiniGames", false))
       });
       screens.worldSelect = worldSelect(ui);
       screens.carSelect = carSelect();
+      screens.miniGamesTile = worldButton("MiniGames", "Mini games", null);
+      EngineLoop.markAsset(screens.miniGamesTile.gameObject);
     }
 
     static CarsGroup world(string name, params CarBinding[] cars) {
@@ -55,17 +57,21 @@ namespace Example {
       var grid = Editor.ui("Grid", view.transform);
       scroll.content = sized(grid, 1800, 600);
       scroll.horizontalNormalizedPosition = 0;
-      var worldButton = Editor.ui("WorldButton", grid.transform, typeof(Image), typeof(UIClickForwarder));
-      var inner = Editor.ui("Inner", worldButton.transform);
-      worldButton.AddComponent<WorldButton>().set("number", text("Number", "", inner.transform)).set("_innerElement", inner.transform);
+      var template = worldButton("WorldButton", "", grid.transform);
       // Shown by the purchases part, which is not in the files.
       var buyAll = button("BuyAll", "Buy all", screen.transform);
       buyAll.gameObject.SetActive(false);
       var scrolling = Editor.ui("ControllerScrolling", ui, typeof(ControllerScrollingGameObject));
       sized(scrolling, 1920, 1080);
-      return screen.AddComponent<WorldSelectScreen>().set("grid", grid).set("button", worldButton.GetComponent<WorldButton>())
+      return screen.AddComponent<WorldSelectScreen>().set("grid", grid).set("button", template)
         .set("noAdsObjectsToDisable", new GameObject[0]).set("buyAll", buyAll).set("customScrollRect", scroll)
         .set("controllerScrolling", scrolling.GetComponent<ControllerScrollingGameObject>());
+    }
+
+    static WorldButton worldButton(string name, string label, Transform parent) {
+      var button = Editor.ui(name, parent, typeof(Image), typeof(UIClickForwarder));
+      var inner = Editor.ui("Inner", button.transform);
+      return button.AddComponent<WorldButton>().set("number", text("Number", label, inner.transform)).set("_innerElement", inner.transform);
     }
 
     static CarSelectScreenAdvanced carSelect() {

@@ -233,7 +233,7 @@ namespace UnityEngine.SceneManagement {
     public enum LoadSceneMode { Single, Additive }
 
     public readonly struct Scene {
-        readonly int handle;
+        internal readonly int handle;
 
         internal Scene(int handle) => this.handle = handle;
 
@@ -275,6 +275,17 @@ namespace UnityEngine.SceneManagement {
                 names[activeHandle = nextHandle++] = sceneName;
                 build();
                 if (mode == LoadSceneMode.Additive) activeHandle = previous;
+            });
+            return op;
+        }
+
+        // The scene's root objects are destroyed on a later frame.
+        public static AsyncOperation UnloadSceneAsync(Scene scene) {
+            if (!names.ContainsKey(scene.handle)) throw new ArgumentException("Scene to unload is invalid");
+            var op = new AsyncOperation();
+            EngineLoop.queue(op, () => {
+                foreach (var g in scene.GetRootGameObjects()) EngineLoop.destroyNow(g);
+                names.Remove(scene.handle);
             });
             return op;
         }

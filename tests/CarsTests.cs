@@ -127,7 +127,7 @@ namespace Game.Tests {
     [Fact]
     public void aResizedWindowScalesTheContentToFitTheReferenceSize() {
       Assert.Contains("Content scale=0.5", run("resize 960 720", "show"));
-      Assert.DoesNotContain("scale=", run("resize 3840 1080", "show"));
+      Assert.Contains("Content\n", run("resize 3840 1080", "show"));
     }
 
     [Fact]

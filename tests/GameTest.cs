@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Assets.Code.Init;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -21,11 +22,16 @@ namespace Game.Tests {
       start();
     }
 
-    /// <summary>Starts the game again; what it stored in its prefs is kept.</summary>
-    protected void start() {
+    /// <summary>
+    /// Starts the game again, its scene changed by edit as the editor would; what it stored in its
+    /// prefs is kept.
+    /// </summary>
+    protected void start(Action<MainController> edit = null) {
       EngineLoop.reset();
       PlayerPrefs.filePath = prefsFile;
-      host = new Host(MainScene.build());
+      var main = MainScene.build();
+      edit?.Invoke(main);
+      host = new Host(main);
     }
 
     /// <summary>Types the lines and returns what the game printed meanwhile.</summary>

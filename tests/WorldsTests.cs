@@ -1,3 +1,5 @@
+using System.Linq;
+using Assets.Code.Screens;
 using Assets.Code.Screens.Forwarded;
 using Assets.Code.UI;
 using UnityEngine;
@@ -16,9 +18,16 @@ namespace Game.Tests {
     }
 
     [Fact]
-    public void controllerScrollingIsOnOnlyWhileWorldSelectShowsContentThatDoesNotFit() {
+    public void controllerScrollingAndTheTilesBounceAreOnOnlyWhileWorldSelectShows() {
+      var bounce = host.main.GetComponentsInChildren<WorldButton>().Single(b => b.name == "MiniGames(Clone)").innerElement;
+      float scaleAfter(string line) {
+        run(line, "wait 0.2");
+        return bounce.localScale.x;
+      }
+      Assert.NotEqual(scaleAfter("wait 0"), scaleAfter("wait 0"));
       Assert.Contains("ControllerScrolling", run("show"));
-      Assert.DoesNotContain("ControllerScrolling", run("click World1", "show"));
+      Assert.Equal(scaleAfter("click World1"), scaleAfter("wait 0"));
+      Assert.DoesNotContain("ControllerScrolling", run("show"));
       Assert.DoesNotContain("ControllerScrolling", run("click CarSelectBack", "click About", "show"));
       Assert.Contains("ControllerScrolling", run("click AboutClose", "show"));
       host.main.GetComponentInChildren<CustomScrollRect>().content.sizeDelta = new Vector2(1000, 600);

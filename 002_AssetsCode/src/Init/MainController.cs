@@ -25,6 +25,8 @@ namespace Assets.Code.Init {
     public ScreensInitPart screens { get; private set; }
 
     public void Start() {
+      // The memory game's replay loads its scene alone: the main scene stays.
+      DontDestroyOnLoad(gameObject);
       var analytics = new LORVARELAnalytics();
       foreach (var fallbackAds in FallbackAdsModule.tryLoadController(analytics, new Timing())) tracker.track(fallbackAds);
       screens = new ScreensInitPart(screensBinding, new DataCollectionAllowed(true), worlds.Select(w => new WorldModel(w)).ToImmutableArray(), analytics);

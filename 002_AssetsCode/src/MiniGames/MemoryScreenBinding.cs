@@ -5,13 +5,9 @@ using System.Linq;
 using AdvancedInspector;
 using Assets.Code.Cars;
 using Assets.Code.Components;
-using Assets.Code.Components.Components.modules.screen_loading_animation.Scripts;
-using Assets.Code.Cursor;
 using Assets.Code.Screens;
-using Assets.Code.Screens.CarTakesOff;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Events;
-using Assets.Code.Utils;
 using Assets.modules.code_events.Events;
 using Assets.modules.code_events.Unity;
 using JetBrains.Annotations;
@@ -27,6 +23,7 @@ using com.beltelor.LORVARELLib.Reactive;
 using com.beltelor.LORVARELLib.validations;
 
 namespace Assets.Code.MiniGames {
+  using com.beltelor.LORVARELLib.Reactive;
   public sealed class MemoryScreenBinding : ScreenBehaviour {
     #pragma warning disable 649
     [SerializeField, NotNull, NonEmpty] MemoryCardPair[] _parts;

@@ -1,3 +1,4 @@
+using Assets.Code.MiniGames;
 using Assets.Code.Screens.Dialog;
 using com.beltelor.LORVARELLib.Components;
 using JetBrains.Annotations;
@@ -14,5 +15,9 @@ namespace Assets.Code.Screens {
     [SerializeField, NotNull] public WorldSelectScreen worldSelect;
     /// <summary>The prefab that each world's car select screen is cloned from.</summary>
     [SerializeField, NotNull] public Forwarded.CarSelectScreenBase carSelect;
+    [SerializeField, NotNull] public LoadingCoverBinding loadingCover;
+    [SerializeField, NotNull] public MemoryGameSceneRef memoryScene;
+    /// <summary>The prefab of the world select's mini-games tile.</summary>
+    [SerializeField, NotNull] public WorldButton miniGamesTile;
   }
 }
