@@ -85,11 +85,14 @@ namespace Example {
       target.OnEndDrag(drag);
     }
 
+    /// <summary>Nothing on the way to the root is scaled to nothing.</summary>
+    static bool seen(Transform t) => t == null || t.localScale != Vector3.zero && seen(t.parent);
+
     public static void click(string name) {
       var target = EngineLoop.roots
         .SelectMany(r => r.GetComponentsInChildren<IPointerClickHandler>())
         .Select(h => ((Component) h).gameObject)
-        .FirstOrDefault(go => go.name == name || go.name == name + "(Clone)");
+        .FirstOrDefault(go => (go.name == name || go.name == name + "(Clone)") && seen(go.transform));
       if (target == null) {
         Console.WriteLine($"nothing to click named {name}");
         return;

@@ -169,7 +169,6 @@ namespace UnityEngine {
         public Transform root => parentT == null ? this : parentT.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public int GetSiblingIndex() => parentT?.children.IndexOf(this) ?? 0;
 
         public void SetAsFirstSibling() {
             if (parentT == null) return;
@@ -227,7 +226,6 @@ namespace UnityEngine {
     public sealed class RectTransform : Transform {
         [SerializeField] Vector2 _size, _pivot = new Vector2(0.5f, 0.5f);
 
-        public Vector2 pivot { get => _pivot; set => _pivot = value; }
         public Rect rect => new Rect(-_pivot.x * _size.x, -_pivot.y * _size.y, _size.x, _size.y);
 
         public Vector2 sizeDelta {

@@ -204,14 +204,8 @@ namespace DG.Tweening {
             return t;
         }
 
-        public static bool IsPlaying(this Tween t) => t.playing && !t.done;
         public static bool IsActive(this Tween t) => !t.done;
         public static bool IsComplete(this Tween t) => t.completed;
-
-        public static void Kill(this Tween t, bool complete = false) {
-            if (complete && t.loops >= 0) t.goTo(t.fullDuration);
-            t.done = true;
-        }
     }
 
     public static class ShortcutExtensions {

@@ -30,23 +30,14 @@ namespace UnityEngine {
         public static void LogException(Exception exception, Object context) => LogError(exception);
     }
 
-    public enum RuntimePlatform {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
-    }
-
     public static class Application {
-        public static RuntimePlatform platform =>
-            OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer
-            : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-
         public static void OpenURL(string url) => Console.WriteLine("open url: " + url);
     }
 
-    // Persisted as lines "i|f|s <TAB> key <TAB> value" (tabs, newlines and backslashes escaped).
+    // Persisted as lines "key <TAB> value" (tabs, newlines and backslashes in keys escaped).
     public static class PlayerPrefs {
         static string path;
-        static Dictionary<string, object> data;
+        static Dictionary<string, int> data;
 
         // Stand-in only: where the prefs persist; null keeps them in memory.
         public static string filePath {
@@ -57,43 +48,24 @@ namespace UnityEngine {
             }
         }
 
-        static Dictionary<string, object> prefs => data ??= load();
+        static Dictionary<string, int> prefs => data ??= load();
 
-        public static int GetInt(string key, int defaultValue = 0) => get(key) is int v ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => get(key) is float v ? v : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => get(key) as string ?? defaultValue;
-        public static void SetInt(string key, int value) => set(key, value);
-        public static void SetFloat(string key, float value) => set(key, value);
-        public static void SetString(string key, string value) => set(key, value);
-        public static bool HasKey(string key) => prefs.ContainsKey(key);
+        public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out var v) ? v : defaultValue;
 
-        public static void DeleteKey(string key) {
-            prefs.Remove(key);
-            Save();
-        }
-
-        static object get(string key) => prefs.GetValueOrDefault(key);
-
-        static void set(string key, object value) {
+        public static void SetInt(string key, int value) {
             prefs[key] = value;
             Save();
         }
 
         public static void Save() {
-            if (path == null) return;
-            File.WriteAllLines(path, prefs.Select(kv => string.Join('\t',
-                kv.Value is int ? "i" : kv.Value is float ? "f" : "s", esc(kv.Key),
-                esc(Convert.ToString(kv.Value, CultureInfo.InvariantCulture)))));
+            if (path != null) File.WriteAllLines(path, prefs.Select(kv => esc(kv.Key) + "\t" + kv.Value));
         }
 
-        static Dictionary<string, object> load() {
-            var d = new Dictionary<string, object>();
+        static Dictionary<string, int> load() {
+            var d = new Dictionary<string, int>();
             if (path == null || !File.Exists(path)) return d;
-            foreach (var parts in File.ReadAllLines(path).Select(l => l.Split('\t')).Where(p => p.Length == 3)) {
-                var v = unesc(parts[2]);
-                d[unesc(parts[1])] = parts[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
-                    : parts[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : v;
-            }
+            foreach (var parts in File.ReadAllLines(path).Select(l => l.Split('\t')).Where(p => p.Length == 2))
+                d[unesc(parts[0])] = int.Parse(parts[1], CultureInfo.InvariantCulture);
             return d;
         }
 
@@ -218,8 +190,6 @@ namespace UnityEngine {
 
     public sealed class CreateAssetMenuAttribute : Attribute {
         public string menuName { get; set; }
-        public string fileName { get; set; }
-        public int order { get; set; }
     }
 }
 

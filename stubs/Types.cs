@@ -59,7 +59,6 @@ namespace UnityEngine {
 
         public Quaternion(float x, float y, float z, float w) => (this.x, this.y, this.z, this.w) = (x, y, z, w);
 
-        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
         public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 
@@ -128,18 +127,12 @@ namespace UnityEngine {
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Abs(float v) => Math.Abs(v);
         public static int Abs(int v) => Math.Abs(v);
-
-        public static bool Approximately(float a, float b) =>
-            Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), float.Epsilon * 8);
     }
 
     public static class Random {
         static System.Random rng = new System.Random();
 
-        public static void InitState(int seed) => rng = new System.Random(seed);
-        public static float value => (float) rng.NextDouble();
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-        public static float Range(float min, float max) => min + value * (max - min);
     }
 
     public struct LayerMask {

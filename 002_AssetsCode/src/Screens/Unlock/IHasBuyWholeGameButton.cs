@@ -1,10 +1,4 @@
-using com.beltelor.LORVARELLib.Components;
-
 namespace Assets.Code.Screens.Unlock {
   /// <summary>A screen with a button that buys the whole game (the purchases are not in the files).</summary>
-  public interface IHasBuyWholeGameButton {
-    UIClickForwarder buyAllContent { get; }
-    bool buyAllContentActive { get; set; }
-    bool buyAllContentHasPrice { get; }
-  }
+  public interface IHasBuyWholeGameButton {}
 }

@@ -19,7 +19,6 @@ namespace com.beltelor.LORVARELLib.Functional {
         public static Either<A, B> left<A, B>(A a) => new Either<A, B>(a, default, false);
         public static Either<A, B> right<A, B>(B b) => new Either<A, B>(default, b, true);
         public static Tpl<A, B> t<A, B>(A a, B b) => new Tpl<A, B>(a, b);
-        public static bool and2(bool a, bool b) => a && b;
         public static LazyVal<A> lazy<A>(Fn<A> create) => new LazyVal<A>(create);
     }
 
