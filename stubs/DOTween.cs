@@ -7,9 +7,7 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace DG.Tweening {
-    public enum Ease {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InBack, OutBack, InBounce, OutBounce
-    }
+    public enum Ease { Linear, InOutSine, OutQuad, InBack, OutBounce }
 
     public enum LoopType { Restart, Yoyo }
     public enum RotateMode { Fast, FastBeyond360 }
@@ -58,14 +56,8 @@ namespace DG.Tweening {
             const float s = 1.70158f;
             switch (e) {
                 case Ease.Linear: return t;
-                case Ease.InSine: return 1 - MathF.Cos(t * MathF.PI / 2);
-                case Ease.OutSine: return MathF.Sin(t * MathF.PI / 2);
                 case Ease.InOutSine: return (1 - MathF.Cos(t * MathF.PI)) / 2;
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t);
                 case Ease.InBack: return t * t * ((s + 1) * t - s);
-                case Ease.OutBack: return 1 - evaluate(Ease.InBack, 1 - t);
-                case Ease.InBounce: return 1 - evaluate(Ease.OutBounce, 1 - t);
                 case Ease.OutBounce:
                     const float k = 7.5625f, d = 2.75f;
                     if (t < 1 / d) return k * t * t;
