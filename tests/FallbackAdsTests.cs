@@ -4,7 +4,9 @@ using com.beltelor.LORVARELGame.AdNetworks;
 using com.beltelor.LORVARELGame.Analytics;
 using com.beltelor.LORVARELGame.FallbackAds;
 using com.beltelor.LORVARELLib.Platform;
+using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Utilities;
+using Example;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -62,6 +64,25 @@ namespace Game.Tests {
       Assert.Contains("image=com.lorvarel.planes", run("wait 5", "show"));
       run("click Exit", "wait 2");
       Assert.Equal(new[] { AdEvent.Shown, AdEvent.Closed }, events);
+    }
+
+    [Fact]
+    public void anAdShowsWhenTheControllerSitsOnTheRootAboveItsCanvas() {
+      var root = new GameObject("HouseAds");
+      EngineLoop.markAsset(root);
+      var canvas = Editor.ui("FallbackInterstitial", root.transform, typeof(Canvas));
+      var background = Editor.ui("Background", canvas.transform, typeof(Image));
+      var image = Editor.ui("Download", background.transform, typeof(RawImage), typeof(UIClickForwarder));
+      var module = Resources.Load<FallbackAdsModule>("FallbackAdsModule");
+      module.fallbackControllerPrefab = root.AddComponent<FallbackAdsController>()
+        .set("interstitialCanvas", canvas.GetComponent<Canvas>())
+        .set("downloadGameButton", image.GetComponent<UIClickForwarder>())
+        .set("exitButton", Editor.ui("Exit", background.transform, typeof(UIClickForwarder)).GetComponent<UIClickForwarder>())
+        .set("imageToDisplay", image.GetComponent<RawImage>())
+        .set("interstitialBackground", background.GetComponent<Image>());
+      using var ads = module.createFallbackController(PlatformPackageManager.packageManager, new LORVARELAnalytics(), new Timing());
+      ads.interstitialFn.get(_ => { });
+      Assert.Contains("image=com.lorvarel.trains", run("wait 1", "show"));
     }
 
     class Installed : IPlatformPackageManager {

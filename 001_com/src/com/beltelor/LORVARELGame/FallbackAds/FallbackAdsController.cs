@@ -58,9 +58,7 @@ namespace com.beltelor.LORVARELGame.FallbackAds {
       ) {
         this.backing = backing;
         this.analytics = analytics;
-        // Reads the controller's own object, not the canvas that Awake hides, so this can start as
-        // true.
-        isDisplaying = backing.gameObject.activeSelf;
+        isDisplaying = backing.interstitialCanvas.gameObject.activeSelf;
 
         var animations = new[] {
           new StartToEndAnimation(fadeInInterstitial, fadeOutInterstitial),
