@@ -148,9 +148,5 @@ namespace UnityEngine {
 
         public int id { get; }
         public string name { get; }
-        public static bool operator ==(SortingLayer a, SortingLayer b) => a.id == b.id;
-        public static bool operator !=(SortingLayer a, SortingLayer b) => a.id != b.id;
-        public override bool Equals(object o) => o is SortingLayer l && l.id == id;
-        public override int GetHashCode() => id;
     }
 }

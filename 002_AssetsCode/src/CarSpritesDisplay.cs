@@ -175,7 +175,7 @@ namespace Assets.Code {
       }
 
       public override int GetHashCode() {
-        return (sortingLayerOverride != null ? sortingLayerOverride.GetHashCode() : 0) * 397 ^ sortingOrderOffset;
+        return sortingLayerOverride.id * 397 ^ sortingOrderOffset;
       }
 
       public static bool operator ==(LayerOffset left, LayerOffset right) => left.Equals(right);
