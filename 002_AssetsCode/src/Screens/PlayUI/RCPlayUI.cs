@@ -100,12 +100,13 @@ namespace Assets.Code.Screens.PlayUI {
           return true;
         }
 
-        // This adds the onUpdate method; the local onTurboDown is never added here.
-        backing.onUpdate += onUpdate;
+        // Each frame checks the held turbo button, then runs the cooldown down.
+        Action update = () => { onTurboDown(); onUpdate(); };
+        backing.onUpdate += update;
         // Disposing the tracker detaches the per-frame handler from backing.
         tracker.track(new Subscription(() => {
           if (Log.d.isDebug()) Log.d.debug($"Unsubscribing from handlers: {this}");
-          backing.onUpdate -= onUpdate;
+          backing.onUpdate -= update;
         }));
       }
 
