@@ -26,6 +26,6 @@ namespace AdColony
 		None,
 	    Badge,
 	    Sound,
-	    Alert
+	    Alert = 4
 	};
 }
