@@ -151,7 +151,7 @@ namespace Assets.Code {
     public void OnDestroy() => tracker.Dispose();
 
     void setLoadingEnabled(bool enabled) {
-      foreach (var go in ((UnityOption<GameObject>) loading).value) go.SetActive(enabled);
+      foreach (var go in loading.value) go.SetActive(enabled);
     }
 
     public struct LayerOffset : IEquatable<LayerOffset> {

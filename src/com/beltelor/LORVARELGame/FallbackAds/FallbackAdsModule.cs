@@ -18,7 +18,7 @@ namespace com.beltelor.LORVARELGame.FallbackAds {
       resourcesRuntimeSubDir = PathStr.a(nameof(FallbackAdsModule)),
       resourcesRuntimeInterstitialSubDir = PathStr.a("FallbackInterstitials"),
       resourcesEditorInterstitialSubDir = BuildPaths.GENERATED_RESOURCES_DIR / (string) resourcesRuntimeInterstitialSubDir,
-      resourcesEditorSubDir = BuildPaths.GENERATED_RESOURCES_DIR / (string) PathStr.a($"{nameof(FallbackAdsModule)}.asset");
+      resourcesEditorSubDir = BuildPaths.GENERATED_RESOURCES_DIR / $"{nameof(FallbackAdsModule)}.asset";
 
     // @formatter:off
     [NotNull] [FormerlySerializedAs("fallbackController")]
