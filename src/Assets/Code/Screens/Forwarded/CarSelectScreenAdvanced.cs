@@ -107,8 +107,7 @@ namespace Assets.Code.Screens.Forwarded {
         backing.prevButton.gameObject.SetActive(selectedIndex > 0);
         backing.nextButton.gameObject.SetActive(selectedIndex < itemCount - 1);
 
-        var tpl = cars[selectedIndex];
-        var car = tpl._2;
+        var car = cars[selectedIndex]._2;
         var unlocked = world.isCarUnlocked(car);
         backing.playButton.SetActive(unlocked);
         backing.locked.SetActive(!unlocked);
