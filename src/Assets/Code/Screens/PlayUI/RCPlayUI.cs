@@ -85,7 +85,7 @@ namespace Assets.Code.Screens.PlayUI {
           if (turboButton.isDown && cooldownLeft <= 0f) {
             cooldownLeft = backing.turboCooldown;
             backing.turboParameters.apply(car);
-            rcParticlesOpt.@foreach(_ => _.setEmission(true));
+            rcParticlesOpt.@foreach(particles => particles.setEmission(true));
             if (backing.turboSound) backing.turboSound.play();
 
             // Restores the speed parameters captured at construction, not those current when turbo
@@ -93,7 +93,7 @@ namespace Assets.Code.Screens.PlayUI {
             ASync.WithDelay(backing.turboDuration, () => {
               initialParameters.apply(car);
               
-              rcParticlesOpt.@foreach(_ => _.setEmission(false));
+              rcParticlesOpt.@foreach(particles => particles.setEmission(false));
             }, backing);
           }
           // Always returns true whether or not turbo fired.
