@@ -103,9 +103,9 @@ namespace com.beltelor.LORVARELGame.FallbackAds {
         lastShownInterstitialIdx.value = (lastShownInterstitialIdx.value + 1) % interstitials.Count;
         var interstitial = interstitials[lastShownInterstitialIdx.value];
 
-        var spriteFuture = interstitial.loadSpriteASync()._2;
+        var textureFuture = interstitial.loadTextureAsync()._2;
 
-        spriteFuture.onComplete(errorOrSprite => errorOrSprite.voidFold(
+        textureFuture.onComplete(errorOrTexture => errorOrTexture.voidFold(
           error => {
             Log.d.error($"Error while loading {interstitial}: {error}");
             backing.interstitialCanvas.gameObject.SetActive(false);

@@ -23,7 +23,7 @@ namespace com.beltelor.LORVARELGame.FallbackAds {
     /// The texture for this ad is loaded from Resources under its Android SKU; the future yields an
     /// error string or the texture.
     /// </summary>
-    public Tpl<ResourceRequest, Future<Either<string, Texture>>> loadSpriteASync()
+    public Tpl<ResourceRequest, Future<Either<string, Texture>>> loadTextureAsync()
       => ResourceReference.loadAsync<Texture>(FallbackAdsModule.interstitialRuntimePath(androidSKU));
   }
 }
